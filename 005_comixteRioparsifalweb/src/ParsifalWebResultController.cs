@@ -4,17 +4,12 @@ using System.Collections.Specialized;
 
 using Castle.MonoRail.Framework;
 
-using com.ixteRio.confabulation.circus;
-using com.ixteRio.confabulation.knowledge;
-using com.ixteRio.confabulation.knowledgecreators;
 using com.ixteRio.facade;
 using com.ixteRio.run;
 using com.ixteRio.sources;
 
 
-using com.ixteRio.parsifal.conf;
 using com.ixteRio.parsifal.facade;
-using com.ixteRio.parsifal.sipp;
 using com.ixteRio.parsifal.wrapper;
 using com.ixteRio.utils;
 
