@@ -23,7 +23,7 @@ namespace com.ixteRio.providers
 
 		public InfoProviderMail(XmlElement aConfig) : base(aConfig)
 		{
-			xsl = configValue("xsl") ?? "";
+			xsl = tagIsFromTemplate("xsl", aConfig) ? "" : configValue("xsl") ?? "";
 			recipients = configValue("recipients") ?? "";
 		}
 
