@@ -58,10 +58,5 @@ namespace com.ixteRio.providers
 		public abstract XmlElement toConfig(XmlDocument aDocument);
 
 		public abstract void act(XmlDocument aDocument, InfoSourceSchema aSource, string anXslOverride);
-
-		public override string ToString()
-		{
-			return providerName;
-		}
 	}
 }

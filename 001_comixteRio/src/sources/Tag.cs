@@ -11,10 +11,5 @@ namespace com.ixteRio.sources
 		{
 			this.name = name;
 		}
-
-		public override string ToString()
-		{
-			return name;
-		}
 	}
 }
