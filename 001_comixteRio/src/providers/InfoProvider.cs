@@ -46,8 +46,9 @@ namespace com.ixteRio.providers
 		protected string configValue(string tag)
 		{
 			XmlNode value = originalConfig.SelectSingleNode(tag);
-			if (value == null && templateOf(originalConfig) != null)
-				value = templateOf(originalConfig).SelectSingleNode(tag);
+			XmlElement template = value == null ? templateOf(originalConfig) : null;
+			if (template != null)
+				value = template.SelectSingleNode(tag);
 			return value == null ? null : value.InnerText.Trim();
 		}
 
