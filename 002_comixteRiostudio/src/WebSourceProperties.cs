@@ -792,15 +792,19 @@ namespace com.ixteRio.studio
 		}
 		/// <summary>
 		/// A copy with an original is written back field by field, so the registered object keeps
-		/// its identity. A new copy is stored in theSources under its own schemaName.
+		/// its identity; a renamed original is registered again under its new name. A new copy is
+		/// stored in theSources under its own schemaName.
 		/// </summary>
 		private void applyCloned(ClonedWebSource copied)
 		{
 			ClonedWebSource original = copiedOrigClonedIndex[copied] as ClonedWebSource;
 			if (original != null)
+			{
+				if (!original.schemaName.Equals(copied.schemaName))
+					Curiosity.getInstance().deleteSources(new ArrayList(new object[] { original }), false);
 				applyClonedCopied(original, copied);
-			else
-				Curiosity.getInstance().theSources[copied.schemaName] = copied;
+			}
+			Curiosity.getInstance().theSources[copied.schemaName] = (original != null) ? original : copied;
 		}
 		/// <summary>
 		/// Writes the clone edits back once the dialog is accepted. First, every registered clone

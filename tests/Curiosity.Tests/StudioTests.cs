@@ -38,6 +38,11 @@ namespace com.ixteRio.tests
                 studio.searchDomXPath("/html/[");
                 Assert.StartsWith("Invalid xpath", studio.l_status.Text);
 
+                System.Windows.Forms.Control xpathBox = studio.slotBox.Controls.Find("tb_slotXPath", true)[0];
+                xpathBox.Text = "";
+                Assert.Equal("", xpathBox.Text);
+                xpathBox.Text = "/html/body/ul/li/a";
+
                 ((InfoSlot)source.slots["link"]).isPrimaryKey = true;
                 Assert.True(studio.sourceChanged);
 
@@ -59,6 +64,16 @@ namespace com.ixteRio.tests
                 Assert.Contains("<provider template=\"providerMailJustChanged\">", written);
                 Assert.Contains("<recipients>me@localhost</recipients>", written);
                 Assert.Contains("<clonedWebSource name=\"" + source.schemaName.Replace("_renamed", "_clone") + "\" cloner=\"" + source.schemaName + "\"", written);
+
+                properties = new WebSourceProperties(source, curiosity, studio);
+                ClonedWebSource renamed = (ClonedWebSource)properties.lb_cloned.Items[0];
+                string cloneName = renamed.schemaName;
+                object registered = curiosity.theSources[cloneName];
+                renamed.schemaName = cloneName + "2";
+                properties.lb_cloned.Items.Add(new ClonedWebSource(curiosity.theOptions, source) { schemaName = cloneName });
+                studio.applyProperties(properties);
+                Assert.Same(registered, curiosity.theSources[cloneName + "2"]);
+                Assert.Equal(cloneName, ((ClonedWebSource)curiosity.theSources[cloneName]).schemaName);
             }
             finally
             {

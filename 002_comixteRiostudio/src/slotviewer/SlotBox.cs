@@ -158,6 +158,7 @@ namespace com.ixteRio.studio.slotviewer {
       //Hide the slots to avoid flack of redrawing
       this.SuspendLayout();
       //Clean old slots
+      foreach (Control item in new ArrayList(p_slotBox.Controls)) item.Dispose();
       p_slotBox.Controls.Clear();
       // The layout is resumed before the new viewers are added; each appendSlot suspends and
       // resumes it on its own.

@@ -48,6 +48,7 @@ namespace com.ixteRio.studio.slotviewer {
       if (disposing && (components != null)) {
         components.Dispose();
       }
+      if (disposing && (theSlot != null)) theSlot.Changed -= new InfoSlotChanged(infoSlot_Changed);
       base.Dispose(disposing);
     }
 
@@ -306,7 +307,7 @@ namespace com.ixteRio.studio.slotviewer {
     public void loadSlot(InfoSlot aSlot, int itsIndex) {
       theSlot = aSlot;
       this.itsIndex = itsIndex;
-      // The handler is added on every load and is never removed here.
+      // The handler is added on every load and removed when the viewer is disposed.
       theSlot.Changed += new InfoSlotChanged(infoSlot_Changed);
       reloadValues();
     }
@@ -346,14 +347,14 @@ namespace com.ixteRio.studio.slotviewer {
 
       slotName.Text = (theSlot.slotName.Length > 0) ?
                       theSlot.slotName : "-";
-      // This compares a string with an int, so it is never equal and the condition always holds.
-      if (!"-".Equals(slotName.Text.Length) &&
+      // The dash placeholder of an empty name is not copied into the edit box.
+      if (!"-".Equals(slotName.Text) &&
           (!tb_slotName.Text.Equals(slotName.Text))
       ) tb_slotName.Text = slotName.Text;
 
       slotXPath.Text = (theSlot.xpath.Length > 0) ?
                        theSlot.xpath : "-";
-      if (!"-".Equals(slotXPath.Text.Length) &&
+      if (!"-".Equals(slotXPath.Text) &&
           (!tb_slotXPath.Text.Equals(slotXPath.Text))
       ) tb_slotXPath.Text = slotXPath.Text;
 
