@@ -212,6 +212,8 @@ namespace com.ixteRio.utils
 		                                 string aFilePath,
 		                                 bool pathIsAbsolute)
 		{
+			// Returns this on success and null on failure, as the byte overload does.
+			FileUtilities result = this;
 			StreamReader sr = null;
 			StreamWriter sw = null;
 			
@@ -220,12 +222,7 @@ namespace com.ixteRio.utils
 				sr = new StreamReader(aStream);
 				string txt = sr.ReadToEnd();
 				
-				sw = new StreamWriter(
-					pathIsAbsolute ?
-						aFilePath
-						:
-						System.AppDomain.CurrentDomain.BaseDirectory + 
-						"\\" + aFilePath);
+				sw = new StreamWriter(getFile(aFilePath, pathIsAbsolute).FullName);
 				sw.Write(txt);
 			}
 			catch(Exception exc)
@@ -233,6 +230,7 @@ namespace com.ixteRio.utils
 				log.Error("Cannot write to path: \"" + aFilePath + 
 				          "\". Root cause:\n" + LoggerUtil.getStackTrace(exc));
 				LoggerUtil.printError(exc, log);
+				result = null;
 			}
 			finally
 			{
@@ -254,8 +252,7 @@ namespace com.ixteRio.utils
 					catch(Exception exc){}
 				}
 			}
-			// Returns this even when the write failed; only the log shows the error.
-			return this;
+			return result;
 		}
 		
 		/**
@@ -284,6 +281,7 @@ namespace com.ixteRio.utils
 			catch(Exception exc)
 			{
 				LoggerUtil.printError(exc, log);
+				result = null;
 			}
 			finally
 			{
@@ -297,7 +295,7 @@ namespace com.ixteRio.utils
 					catch(Exception exc){}
 				}
 			}
-			// On error, returns whatever was read so far, possibly an empty array.
+			// On error, returns null rather than what was read so far.
 			return result;
 		}
 		

@@ -65,11 +65,12 @@ namespace com.ixteRio.utils
 	    public String decodeXML(String anXmlEncodedString)
 	    {
 	    	String result = anXmlEncodedString;
-			// Hashtable key order is not defined, so replacement order is not either; a string
-			// such as "&amp;lt;" may decode to "<" or "&lt;" depending on that order.
+			// "&amp;" is decoded last, so a string such as "&amp;lt;" decodes to "&lt;" whatever
+			// the Hashtable's key order.
 			foreach(String encoded in xmlEntities.Keys)
-				result = result.Replace(encoded, (String) xmlEntities[encoded]);
-			return result;
+				if(!"&amp;".Equals(encoded))
+					result = result.Replace(encoded, (String) xmlEntities[encoded]);
+			return result.Replace("&amp;", (String) xmlEntities["&amp;"]);
 	    }
 	    
 	    /**
@@ -94,11 +95,17 @@ namespace com.ixteRio.utils
 	    public void save(String targetFile, XmlDocument theXml)
 		{
 			// Writes UTF-8 to the file, replacing any existing content; exceptions propagate to
-			// the caller.
+			// the caller once the file is closed.
 			XmlTextWriter w = new System.Xml.XmlTextWriter(targetFile, Encoding.UTF8);
-		    w.Formatting = Formatting.Indented;
-		    theXml.WriteTo(w);
-		    w.Close();
+			try
+			{
+				w.Formatting = Formatting.Indented;
+				theXml.WriteTo(w);
+			}
+			finally
+			{
+				w.Close();
+			}
 		}
 	    
 	    /// <summary>

@@ -73,6 +73,10 @@ namespace com.ixteRio.tests
             Assert.Equal("hi", utils.readFile(new FileInfo(path)));
             Assert.Equal(new byte[] { 104, 105 }, utils.readStreamAsBytes(utils.getStream(new FileInfo(path))));
             Assert.Null(utils.getStream(new FileInfo(path + ".none")));
+            string streamed = Path.Combine(Path.GetTempPath(), UIDGenerator.getUid(), "sub", "s.txt");
+            Assert.NotNull(utils.writeToFile(new MemoryStream(new byte[] { 104, 105 }), streamed, true));
+            Assert.Equal("hi", File.ReadAllText(streamed));
+            Assert.Null(utils.writeToFile(new MemoryStream(new byte[] { 104, 105 }), Path.GetTempPath(), true));
         }
 
         public class Bean { public string name; public int count; }
