@@ -132,8 +132,8 @@ namespace com.ixteRio
                 if (curArg.Equals(options[CL_ENCODE].option))
                 {
                     // The switch is matched after lowercasing, but the argument after it is passed
-                    // as typed; with nothing after it this throws before the try below, escapes
-                    // Main and no other switch is read.
+                    // as typed; with nothing after it the help is printed instead.
+                    if (i + 1 == args.Length) { doPrintHelp = true; break; }
                     System.Console.WriteLine(PasswordEncoder.encode(args[i+1]));
                     doOnlyEncode = true;
                     break;
@@ -153,12 +153,12 @@ namespace com.ixteRio
                     try
                     {
                         // The index is advanced so the source name is not re-read as a switch. A
-                        // trailing "-s" hits the empty catch and leaves testActiveSource unset,
-                        // which then means every source runs.
+                        // trailing "-s" hits the catch, which prints the help instead of a run.
                         Curiosity.testActiveSource = args[i + 1]; i++;
                     }
                     catch
                     {
+                        doPrintHelp = true;
                     }
                 }
                 if (curArg.Equals(options[CL_TEST].option))
