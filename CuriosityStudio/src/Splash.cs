@@ -20,7 +20,7 @@ namespace com.ixteRio.studio {
     private System.ComponentModel.Container components = null;
     #endregion
 
-    #region Cosntructors
+    #region Constructors
     public Splash() {
       InitializeComponent();
     }

@@ -46,7 +46,7 @@ namespace com.ixteRio.studio
 		private System.Windows.Forms.Label l_tip;
 		private System.Windows.Forms.LinkLabel l_tipLink;
 		private System.Windows.Forms.PictureBox pb_loginPresent;
-		private System.Windows.Forms.ToolTip theTooTip;
+		private System.Windows.Forms.ToolTip theToolTip;
 		private System.Windows.Forms.PictureBox pb_wpPost;
 		private System.Windows.Forms.Button b_getStudioUrl;
 		public System.Windows.Forms.ComboBox cb_contentType;
@@ -180,7 +180,7 @@ namespace com.ixteRio.studio
 			b_getStudioUrl.Enabled	= false;
 			tb_url.Enabled			= false;
 			tb_url.Text = theWebSource.webPoint.getUrl();
-			theTooTip.SetToolTip(this.tb_url, tb_url.Text);
+			theToolTip.SetToolTip(this.tb_url, tb_url.Text);
 			// With no lock icon shown, the POST icon takes the lock icon's place so no gap is
 			// left.
 			if (theWebSource.authenticator == null)
@@ -245,7 +245,7 @@ namespace com.ixteRio.studio
 			this.b_clonedAdd = new System.Windows.Forms.Button();
 			this.l_anonProviders = new System.Windows.Forms.Label();
 			this.cb_historyKeepAll = new System.Windows.Forms.CheckBox();
-			this.theTooTip = new System.Windows.Forms.ToolTip(this.components);
+			this.theToolTip = new System.Windows.Forms.ToolTip(this.components);
 			this.pb_wpPost = new System.Windows.Forms.PictureBox();
 			this.pb_loginPresent = new System.Windows.Forms.PictureBox();
 			this.b_getStudioUrl = new System.Windows.Forms.Button();
@@ -593,7 +593,7 @@ namespace com.ixteRio.studio
 			this.pb_wpPost.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
 			this.pb_wpPost.TabIndex = 36;
 			this.pb_wpPost.TabStop = false;
-			this.theTooTip.SetToolTip(this.pb_wpPost, "A POST verb is present (see Curiosity.xml for details)");
+			this.theToolTip.SetToolTip(this.pb_wpPost, "A POST verb is present (see Curiosity.xml for details)");
 			this.pb_wpPost.Visible = false;
 			// 
 			// pb_loginPresent
@@ -605,7 +605,7 @@ namespace com.ixteRio.studio
 			this.pb_loginPresent.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
 			this.pb_loginPresent.TabIndex = 35;
 			this.pb_loginPresent.TabStop = false;
-			this.theTooTip.SetToolTip(this.pb_loginPresent, "An authentication method has been defined for this web source (see Curiosity.xml f" +
+			this.theToolTip.SetToolTip(this.pb_loginPresent, "An authentication method has been defined for this web source (see Curiosity.xml f" +
 					"or details)");
 			this.pb_loginPresent.Visible = false;
 			// 
@@ -618,7 +618,7 @@ namespace com.ixteRio.studio
 			this.b_getStudioUrl.Size = new System.Drawing.Size(23, 23);
 			this.b_getStudioUrl.TabIndex = 3;
 			this.b_getStudioUrl.Text = "«";
-			this.theTooTip.SetToolTip(this.b_getStudioUrl, "Paste the url of the active document");
+			this.theToolTip.SetToolTip(this.b_getStudioUrl, "Paste the url of the active document");
 			this.b_getStudioUrl.UseVisualStyleBackColor = true;
 			this.b_getStudioUrl.Click += new System.EventHandler(this.b_getStudioUrl_Click);
 			// 
@@ -769,7 +769,7 @@ namespace com.ixteRio.studio
 					if (selectedIndex == 0)
 						lb_assigned_providers.SelectedItem = lb_assigned_providers.Items[0];
 					else
-						lb_assigned_providers.SelectedItem = lb_assigned_providers.Items[selectedIndex -= 1];
+						lb_assigned_providers.SelectedItem = lb_assigned_providers.Items[selectedIndex - 1];
 				}
 				else
 					b_remove_provider.Enabled = false;

@@ -263,19 +263,19 @@ namespace com.ixteRio.utils
 			byte[] result = new Byte[0];
 			// Reads in 200 KB chunks and grows the result by each chunk's actual byte count, so a
 			// short final read adds no padding.
-			byte[] theEntireArray = new byte[204800];
+			byte[] chunk = new byte[204800];
 			BinaryReader sr = null;
 			
 			try
 			{
 				sr = new BinaryReader(theStream);
 				for(int nbRead = 0, length = 0;
-				       (nbRead = sr.Read(theEntireArray, 0, theEntireArray.Length)) != 0;
-				       theEntireArray = new byte[theEntireArray.Length])
+				       (nbRead = sr.Read(chunk, 0, chunk.Length)) != 0;
+				       chunk = new byte[chunk.Length])
 				{
 					length = result.Length;
 					Array.Resize(ref result, result.Length + nbRead);
-					Array.Copy(theEntireArray, 0, result, length, nbRead);
+					Array.Copy(chunk, 0, result, length, nbRead);
 				}
 			}
 			catch(Exception exc)

@@ -193,8 +193,8 @@ namespace com.ixteRio.utils
 			try
 			{
 				s = aSerializedObject.OpenRead();
-				System.Xml.Serialization.XmlSerializer orderListSerializer = new System.Xml.Serialization.XmlSerializer(itsType);
-				result = orderListSerializer.Deserialize(s);
+				System.Xml.Serialization.XmlSerializer theSerializer = new System.Xml.Serialization.XmlSerializer(itsType);
+				result = theSerializer.Deserialize(s);
 			}
 			catch(Exception exc)
 			{
@@ -214,13 +214,13 @@ namespace com.ixteRio.utils
 			if(aSerializedObject != null)
 			{
 		    	log.Debug("Deserializing object of type: " + itsType);
-				System.Xml.Serialization.XmlSerializer orderListSerializer = new System.Xml.Serialization.XmlSerializer(itsType);
+				System.Xml.Serialization.XmlSerializer theSerializer = new System.Xml.Serialization.XmlSerializer(itsType);
 				// Reads straight from the DOM node, so the element need not be serialized to text
 				// first.
 				System.Xml.XmlReader itsReader = System.Xml.XmlReader.Create(new XmlNodeReader(aSerializedObject), new XmlReaderSettings());
 				try
 				{
-					result = orderListSerializer.Deserialize(itsReader);
+					result = theSerializer.Deserialize(itsReader);
 				}
 				catch(Exception exc)
 				{

@@ -22,7 +22,7 @@ namespace com.ixteRio.parsifal.web
 		private const string PARSIFAL_GENERATED_TAG = "parsifalGenerated";
 		private com.ixteRio.sources.Tag parsifalGeneratedTag;
 
-		private WebSourceFatory theWebSourceFactory = new WebSourceFatory();
+		private WebSourceFactory theWebSourceFactory = new WebSourceFactory();
 		
 		public ParsifalWebResultController ()
 		{
@@ -31,13 +31,13 @@ namespace com.ixteRio.parsifal.web
 		
 		public void ParsifalForm ()
 		{
-			string bookmarket  = base.HttpContext.Request.Url.Scheme + "://" 
+			string discoverWrappersUrl  = base.HttpContext.Request.Url.Scheme + "://" 
 					+ base.HttpContext.Request.Url.Authority  
 					+ base.Context.ApplicationPath + "/ParsifalWebResult/discoverWrappers.rails?isLuckyRun=true";
 			
 			
 			base.PropertyBag ["theBookmarklet"] = 
-				  "javascript:void(open('" + bookmarket + "&amp;aUrl=' + escape(location.href), '_self', ''));";	
+				  "javascript:void(open('" + discoverWrappersUrl + "&amp;aUrl=' + escape(location.href), '_self', ''));";	
 
 		}
 		
@@ -149,7 +149,7 @@ namespace com.ixteRio.parsifal.web
 
 	}
 	
-	internal class WebSourceFatory
+	internal class WebSourceFactory
 	{
 		public List<InfoSlot> buildSlots ( IWrapper theWrapper,ParsifalSource theSource, 
 			NameValueCollection webRequestParameters)

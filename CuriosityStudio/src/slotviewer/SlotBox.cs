@@ -232,7 +232,7 @@ namespace com.ixteRio.studio.slotviewer {
     /// </summary>
     /// <param name="aSlotViewer">SlotViewer</param>
     public void discardSlot(SlotViewer aSlotViewer) {
-      //Whenever we have more that on slot (SlotViewer), discard the theSlot one
+      //Whenever we have more that on slot (SlotViewer), discard the given one
       if (p_slotBox.Controls.Count>1) {
         // The last remaining slot is never removed, so a source keeps at least one slot.
         this.SuspendLayout();

@@ -318,12 +318,10 @@ namespace com.ixteRio.studio.slotviewer {
     /// <param name="aNumber">The input number.</param>
     /// <returns>If its an odd number or not</returns>
     private bool isOdd(int aNumber) {
-      bool ret = true;
-      int impar;
-      Math.DivRem(aNumber, 2, out impar);
+      int remainder;
+      Math.DivRem(aNumber, 2, out remainder);
       // The remainder is negative for negative numbers, so those count as even.
-      ret = impar>0;
-      return ret;
+      return remainder>0;
     }
 
     public void renderSlot() {

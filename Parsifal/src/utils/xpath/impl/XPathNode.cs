@@ -22,7 +22,7 @@ namespace com.ixteRio.utils.xpath.impl {
     public bool isPattern {
       get {
         // Index zero marks an any-position step.
-        return index == 0 ? true : false;
+        return index == 0;
       }
     }
 
