@@ -218,8 +218,6 @@ namespace com.ixteRio
                                 return;
                             }
 
-                            System.Collections.Hashtable sourceErrors = new System.Collections.Hashtable();
-
                             foreach (InfoSourceSchema schema in curiosity.theSources.Values)
                             {
                                 // An empty or missing source name selects all sources; either way

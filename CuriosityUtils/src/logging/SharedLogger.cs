@@ -61,7 +61,7 @@ namespace com.ixteRio.utils.logging
 			// A message passes when its level value is at or below minlevel, so LogLevels must be
 			// ordered with the most severe levels lowest; a reordering of the enum inverts
 			// filtering.
-			if((int)aMsg.level <= (int)minlevel)
+			if(aMsg.level <= minlevel)
 			{
 				
 				foreach(ITarget aTarget in targets)
